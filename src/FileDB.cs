@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.IO;
+using System.Security.Cryptography;
+
+namespace HelperDLL
+{
+    public class FileDB
+    {
+        private static string dbfilepassword = "CHANGEME";
+        public static string DBFilePassword { get => dbfilepassword; set => dbfilepassword = value; }
+
+        /// <summary>
+        /// 加密文件
+        /// </summary>
+        /// <param name="inputFile">原始文件路径</param>
+        /// <param name="outputFile">加密后文件路径</param>
+        public static void EncryptFile(string inputFile, string outputFile)
+        {
+            try
+            {
+                UnicodeEncoding ByteConverter = new UnicodeEncoding();
+                byte[] key = ByteConverter.GetBytes(dbfilepassword);
+
+                byte[] iv = new byte[16];
+                int size = Math.Min(key.Length, 16);
+                Array.Copy(key, iv, size);
+                FileStream fs = new FileStream(outputFile, FileMode.Create);
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+
+                ICryptoTransform desencrypt = RMCrypto.CreateEncryptor(iv, iv);
+                CryptoStream cryptostream = new CryptoStream(fs, desencrypt, CryptoStreamMode.Write);
+
+                FileStream fr = new FileStream(inputFile, FileMode.Open);
+                int data;
+                while ((data = fr.ReadByte()) != -1)
+                    cryptostream.WriteByte((byte)data);
+
+                fr.Close();
+                cryptostream.Close();
+                fs.Close();
+
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("加密文件时出错: " + ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// 解密文件
+        /// </summary>
+        /// <param name="inputFile">原始文件路径</param>
+        /// <param name="outputFile">解密后文件路径</param>
+        public static void DecryptFile(string inputFile, string outputFile)
+        {
+            try
+            {
+                UnicodeEncoding ByteConverter = new UnicodeEncoding();
+                byte[] key = ByteConverter.GetBytes(dbfilepassword);
+
+                byte[] iv = new byte[16];
+                Array.Copy(key, iv, Math.Min(key.Length, 16));
+                FileStream fr = new FileStream(inputFile, FileMode.Open);
+                RijndaelManaged RMCrypto = new RijndaelManaged();
+                ICryptoTransform desdecrypt = RMCrypto.CreateDecryptor(iv, iv);
+                CryptoStream cs = new CryptoStream(fr, desdecrypt, CryptoStreamMode.Read);
+                FileStream fs = new FileStream(outputFile, FileMode.Create);
+
+                int data;
+                while ((data = cs.ReadByte()) != -1)
+                    fs.WriteByte((byte)data);
+                fs.Close();
+                cs.Close();
+                fr.Close();
+            }
+            catch (Exception)
+            {
+                throw new Exception("解密文件时出错");
+            }
+        }
+
+        /// <summary>
+        /// 删除已有文件
+        /// </summary>
+        /// <param name="filePath">文件路径</param>
+        public static void FileDelete(string filePath)
+        {
+            try
+            {
+                File.Delete(filePath);
+            }
+            catch (Exception)
+            {
+                throw new Exception("删除文件出错");
+            }
+        }
+
+        /// <summary>
+        /// 创建文件
+        /// </summary>
+        /// <param name="filePath">文件路径</param>
+        public static void FileCreate(string filePath)
+        {
+            try
+            {
+                File.Create(filePath);
+            }
+            catch (Exception)
+            {
+                throw new Exception("创建文件出错");
+            }
+        }
+    }
+}
