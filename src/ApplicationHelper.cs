@@ -34,7 +34,7 @@ namespace HelperDLL
         /// 设置窗体标题
         /// </summary>
         /// <param name="form">窗体实例</param>
-        private void SetFormText(Form form)
+        public void SetFormText(Form form)
         {
             try
             {
