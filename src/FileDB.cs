@@ -105,7 +105,7 @@ namespace HelperDLL
         {
             try
             {
-                File.Create(filePath);
+                File.Create(filePath).Close();
             }
             catch (Exception)
             {
