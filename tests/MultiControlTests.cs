@@ -84,8 +84,7 @@ namespace HelperDLL.Tests
 
         private ushort[] PackedWords()
         {
-            int shown;
-            List<object> packed = Pack(out shown);
+            List<object> packed = Pack(out int shown);
             Assert.Equal(0, shown);
             return ((ushort[])packed[0]).Take((int)packed[1]).ToArray();
         }
@@ -136,8 +135,7 @@ namespace HelperDLL.Tests
         {
             multiControl.LoadMCData(Program, grid);
             grid.Rows[row].Cells[column].Value = value;
-            int shown;
-            Assert.Null(Pack(out shown));
+            Assert.Null(Pack(out int shown));
             Assert.True(shown > 0);
             Assert.True(grid.Rows[row].Selected);
         }
