@@ -152,7 +152,7 @@ namespace HelperDLL
             //写入指定的值 
             config.AppSettings.Settings.Add(keyName, keyValue);
             config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("AppSettings");
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
     }

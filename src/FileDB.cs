@@ -26,21 +26,21 @@ namespace HelperDLL
                 byte[] iv = new byte[16];
                 int size = Math.Min(key.Length, 16);
                 Array.Copy(key, iv, size);
-                FileStream fs = new FileStream(outputFile, FileMode.Create);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
 
                 ICryptoTransform desencrypt = RMCrypto.CreateEncryptor(iv, iv);
-                CryptoStream cryptostream = new CryptoStream(fs, desencrypt, CryptoStreamMode.Write);
+                using (FileStream fs = new FileStream(outputFile, FileMode.Create))
+                using (CryptoStream cryptostream = new CryptoStream(fs, desencrypt, CryptoStreamMode.Write))
+                using (FileStream fr = new FileStream(inputFile, FileMode.Open))
+                {
+                    int data;
+                    while ((data = fr.ReadByte()) != -1)
+                        cryptostream.WriteByte((byte)data);
 
-                FileStream fr = new FileStream(inputFile, FileMode.Open);
-                int data;
-                while ((data = fr.ReadByte()) != -1)
-                    cryptostream.WriteByte((byte)data);
-
-                fr.Close();
-                cryptostream.Close();
-                fs.Close();
-
+                    fr.Close();
+                    cryptostream.Close();
+                    fs.Close();
+                }
             }
             catch (Exception ex)
             {
@@ -62,18 +62,19 @@ namespace HelperDLL
 
                 byte[] iv = new byte[16];
                 Array.Copy(key, iv, Math.Min(key.Length, 16));
-                FileStream fr = new FileStream(inputFile, FileMode.Open);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 ICryptoTransform desdecrypt = RMCrypto.CreateDecryptor(iv, iv);
-                CryptoStream cs = new CryptoStream(fr, desdecrypt, CryptoStreamMode.Read);
-                FileStream fs = new FileStream(outputFile, FileMode.Create);
-
-                int data;
-                while ((data = cs.ReadByte()) != -1)
-                    fs.WriteByte((byte)data);
-                fs.Close();
-                cs.Close();
-                fr.Close();
+                using (FileStream fr = new FileStream(inputFile, FileMode.Open))
+                using (CryptoStream cs = new CryptoStream(fr, desdecrypt, CryptoStreamMode.Read))
+                using (FileStream fs = new FileStream(outputFile, FileMode.Create))
+                {
+                    int data;
+                    while ((data = cs.ReadByte()) != -1)
+                        fs.WriteByte((byte)data);
+                    fs.Close();
+                    cs.Close();
+                    fr.Close();
+                }
             }
             catch (Exception)
             {
