@@ -36,10 +36,6 @@ namespace HelperDLL
                     int data;
                     while ((data = fr.ReadByte()) != -1)
                         cryptostream.WriteByte((byte)data);
-
-                    fr.Close();
-                    cryptostream.Close();
-                    fs.Close();
                 }
             }
             catch (Exception ex)
@@ -71,9 +67,6 @@ namespace HelperDLL
                     int data;
                     while ((data = cs.ReadByte()) != -1)
                         fs.WriteByte((byte)data);
-                    fs.Close();
-                    cs.Close();
-                    fr.Close();
                 }
             }
             catch (Exception)
