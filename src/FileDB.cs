@@ -24,13 +24,12 @@ namespace HelperDLL
                 byte[] key = ByteConverter.GetBytes(dbfilepassword);
 
                 byte[] iv = new byte[16];
-                int size = Math.Min(key.Length, 16);
-                Array.Copy(key, iv, size);
+                Array.Copy(key, iv, Math.Min(key.Length, 16));
                 RijndaelManaged RMCrypto = new RijndaelManaged();
 
-                ICryptoTransform desencrypt = RMCrypto.CreateEncryptor(iv, iv);
+                ICryptoTransform encryptor = RMCrypto.CreateEncryptor(iv, iv);
                 using (FileStream fs = new FileStream(outputFile, FileMode.Create))
-                using (CryptoStream cryptostream = new CryptoStream(fs, desencrypt, CryptoStreamMode.Write))
+                using (CryptoStream cryptostream = new CryptoStream(fs, encryptor, CryptoStreamMode.Write))
                 using (FileStream fr = new FileStream(inputFile, FileMode.Open))
                 {
                     int data;
@@ -59,9 +58,9 @@ namespace HelperDLL
                 byte[] iv = new byte[16];
                 Array.Copy(key, iv, Math.Min(key.Length, 16));
                 RijndaelManaged RMCrypto = new RijndaelManaged();
-                ICryptoTransform desdecrypt = RMCrypto.CreateDecryptor(iv, iv);
+                ICryptoTransform decryptor = RMCrypto.CreateDecryptor(iv, iv);
                 using (FileStream fr = new FileStream(inputFile, FileMode.Open))
-                using (CryptoStream cs = new CryptoStream(fr, desdecrypt, CryptoStreamMode.Read))
+                using (CryptoStream cs = new CryptoStream(fr, decryptor, CryptoStreamMode.Read))
                 using (FileStream fs = new FileStream(outputFile, FileMode.Create))
                 {
                     int data;
