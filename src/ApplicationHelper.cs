@@ -38,8 +38,8 @@ namespace HelperDLL
         {
             try
             {
-                var version = Assembly.GetExecutingAssembly(); // 获得当前代码执行程序集
-                FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo(version.Location);
+                var assembly = Assembly.GetExecutingAssembly(); // 获得当前代码执行程序集
+                FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo(assembly.Location);
                 string strVersion = fileVersion.FileVersion; // 获得文件版本
                 AssemblyTitleAttribute attribute = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(
                     Assembly.GetExecutingAssembly(), typeof(AssemblyTitleAttribute), false);
