@@ -123,7 +123,7 @@ namespace HelperDLL
             int psumend = 0;
             for (; i < 512 && j < Multimaxcount; j++)
             {
-                string str5 = null, str10 = null, str100 = null, str = null;
+                string param1 = null, param2 = null, param3 = null, cmdstr = null;
                 ushort func = MultiControlData[i++];
                 if (func == 0)
                 {
@@ -131,42 +131,42 @@ namespace HelperDLL
                 }
                 int cmdindex = CmdList.FindIndex(M => M.code == func);
                 StructHelper.CmdTable cmdtable = CmdList[cmdindex];
-                str = languages == 0 ? cmdtable.cmdstring : cmdtable.cmdstring_en;
-                if (str == "绝对位置" || str == "Absolute run" || str == "相对位置" || str == "Relative run" || str == "设定位置" || str == "Set position" || str == "原点偏移量" || str=="Set HM offset" || str == "到位脉冲宽度" || str == "Set in-position range")
+                cmdstr = languages == 0 ? cmdtable.cmdstring : cmdtable.cmdstring_en;
+                if (cmdstr == "绝对位置" || cmdstr == "Absolute run" || cmdstr == "相对位置" || cmdstr == "Relative run" || cmdstr == "设定位置" || cmdstr == "Set position" || cmdstr == "原点偏移量" || cmdstr=="Set HM offset" || cmdstr == "到位脉冲宽度" || cmdstr == "Set in-position range")
                 {
                     int data = MultiControlData[i++];
                     data += (MultiControlData[i++] << 16);
-                    str5 = data.ToString();
+                    param1 = data.ToString();
                 }
-                else if (str == "延时跳转" || str == "Delay and jump")
+                else if (cmdstr == "延时跳转" || cmdstr == "Delay and jump")
                 {
-                    str5 = MultiControlData[i++].ToString();
+                    param1 = MultiControlData[i++].ToString();
                     int data = MultiControlData[i++];
-                    str10 = ((data) & 0xFF).ToString();
-                    str100 = ((data >> 8) & 0xFF).ToString();
+                    param2 = ((data) & 0xFF).ToString();
+                    param3 = ((data >> 8) & 0xFF).ToString();
                 }
-                else if (str == "循环跳转" || str == "Loop and jump")
+                else if (cmdstr == "循环跳转" || cmdstr == "Loop and jump")
                 {
                     int data = MultiControlData[i++] & 0xFF;
-                    str5 = data.ToString();
-                    str10 = MultiControlData[i++].ToString();
+                    param1 = data.ToString();
+                    param2 = MultiControlData[i++].ToString();
                 }
-                else if (str == "段落结束" || str == "Program end")
+                else if (cmdstr == "段落结束" || cmdstr == "Program end")
                 {
                     psumend = 1;
                 }
-                else if (str == "减速停止" || str == "Stop" || str == "紧急停止" || str == "E-Stop")
+                else if (cmdstr == "减速停止" || cmdstr == "Stop" || cmdstr == "紧急停止" || cmdstr == "E-Stop")
                 {
                 }
-                else if (str == "定速运行" || str == "Velocity run")
+                else if (cmdstr == "定速运行" || cmdstr == "Velocity run")
                 {
-                    str5 = ((short)MultiControlData[i++]).ToString();
+                    param1 = ((short)MultiControlData[i++]).ToString();
                 }
                 else
                 { 
-                    str5 = MultiControlData[i++].ToString(); 
+                    param1 = MultiControlData[i++].ToString(); 
                 }
-                if (str != null)
+                if (cmdstr != null)
                 {
                     DGV.Rows[j].Cells[0].Value = psum.ToString();
                     if (psumend == 1)
@@ -174,10 +174,10 @@ namespace HelperDLL
                         psumend = 0;
                         psum++;
                     }
-                    DGV.Rows[j].Cells[1].Value = str;
-                    DGV.Rows[j].Cells[2].Value = str5;
-                    DGV.Rows[j].Cells[3].Value = str10;
-                    DGV.Rows[j].Cells[4].Value = str100;
+                    DGV.Rows[j].Cells[1].Value = cmdstr;
+                    DGV.Rows[j].Cells[2].Value = param1;
+                    DGV.Rows[j].Cells[3].Value = param2;
+                    DGV.Rows[j].Cells[4].Value = param3;
                     DGV.Rows[j].Cells[5].Value = null;
                 }
                 else break; 
@@ -378,16 +378,16 @@ namespace HelperDLL
                 }
                 else if (cmdstr == "延时跳转" || cmdstr == "Delay and jump")
                 {
-                    string str = DGV.Rows[k].Cells[2].Value.ToString();
-                    string str10 = DGV.Rows[k].Cells[3].Value.ToString();
-                    string str100 = DGV.Rows[k].Cells[4].Value.ToString();
+                    string param1 = DGV.Rows[k].Cells[2].Value.ToString();
+                    string param2 = DGV.Rows[k].Cells[3].Value.ToString();
+                    string param3 = DGV.Rows[k].Cells[4].Value.ToString();
 
                     try
                     {
-                        a = System.Convert.ToUInt16(str);
-                        b = System.Convert.ToUInt16(str10);
+                        a = System.Convert.ToUInt16(param1);
+                        b = System.Convert.ToUInt16(param2);
                         if (b > 64 && b != 0xFF) valueOtherLimit = 1;
-                        c = System.Convert.ToUInt16(str100);
+                        c = System.Convert.ToUInt16(param3);
                     }
                     catch
                     {
@@ -405,14 +405,14 @@ namespace HelperDLL
                 }
                 else if (cmdstr == "循环跳转" || cmdstr == "Loop and jump")
                 {
-                    string str = DGV.Rows[k].Cells[2].Value.ToString();
-                    string str10 = DGV.Rows[k].Cells[3].Value.ToString();
+                    string param1 = DGV.Rows[k].Cells[2].Value.ToString();
+                    string param2 = DGV.Rows[k].Cells[3].Value.ToString();
 
                     try
                     {
-                        a = System.Convert.ToUInt16(str);
+                        a = System.Convert.ToUInt16(param1);
                         if (a > 64) valueOtherLimit = 1;
-                        b = System.Convert.ToUInt16(str10);
+                        b = System.Convert.ToUInt16(param2);
                     }
                     catch
                     {
